@@ -1,5 +1,5 @@
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Controller;
+using static DRAVEVIO.Robotics.Dcl.Controller;
 using DRAVEVIO.Robotics.Safety;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Tps.Resources;

@@ -3,16 +3,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Rapid;
 using DRAVEVIO.Robotics.Dcl.Base;
 using DRAVEVIO.Robotics.Dcl.Motion;
-using DRAVEVIO.Robotics.Dcl.FileSystem;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Safety;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Controls;
-using GTPUWinForms = DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using ListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
 using ListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
 
@@ -394,7 +391,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
       }
       catch (Exception ex)
       {
-        ExceptionHandler.GenerateException(this, "ExecuteCBC", ex);
+        ExceptionHelp.GenerateException(this, "ExecuteCBC", ex);
       }
     }
 

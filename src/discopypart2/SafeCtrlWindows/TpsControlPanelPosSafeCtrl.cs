@@ -14,8 +14,8 @@ using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Tps.Resources;
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using DRAVEVIO.Robotics.Tps;
+using Controller = DRAVEVIO.Robotics.Controllers.Controller;
 
 namespace DRAVEVIO.Robotics.Tps.ControlPanel
 {
@@ -449,7 +449,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					if( retSafetyModeStatus > 0 && retLoadStatus > 0)
 					{
 						//looks at witch tab is visible
-						if ( CurrentTab() == Tabs.SAFETY_CONFIG )
+						if ( CurrentTab() == Tabs.SSC )
 						{
 							//claer lock validate information
 							_groupBoxSafetyValidatedInformation.Visible = false;

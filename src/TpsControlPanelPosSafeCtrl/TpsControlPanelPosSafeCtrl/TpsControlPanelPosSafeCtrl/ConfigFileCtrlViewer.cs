@@ -6,13 +6,12 @@ using System.Drawing.Imaging;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
-
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Tps.Resources;
 
 namespace DRAVEVIO.Robotics.Tps.ControlPanel
 {
+    using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
     /// <summary>
     /// Show the Read only configuration viewer based on the Tps.Windows.Forms.GTPUMasterDialog; also look like a
     /// Tree view; include treelist and textbox.

@@ -9,7 +9,6 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
     using System.Windows.Forms;
     using System.Xml;
     using DRAVEVIO.Robotics.Controllers;
-    using DRAVEVIO.Robotics.Controllers.EventLogDomain;
     using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
     using DRAVEVIO.Robotics.Controllers.RapidDomain;
     using DRAVEVIO.Robotics.Dcl;
@@ -20,10 +19,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
     using DRAVEVIO.Robotics.Tps.Resources;
     using DRAVEVIO.Robotics.Tps.Settings;
     using DRAVEVIO.Robotics.Tps.Windows.Forms;
-    using DRAVEVIO.Robotics.Tps.Windows.Utility;
     using DRAVEVIO.Robotics.TpsLib.Configuration;
     using Math = System.Math;
     using Controller = DRAVEVIO.Robotics.Dcl.Controller;
+    using SafetyConfiguration = DRAVEVIO.Robotics.Safety.SafetyConfiguration;
     using ListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
     using ListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
     using ColumnHeader = DRAVEVIO.Robotics.Tps.Windows.Forms.ColumnHeader;
@@ -125,7 +124,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                     TransmissionType transmissionType = GetTransmissionType(syncPosition.JointId);
 
                     // transform radian to degeee and meter to mm
-                    if (transmissionType == TransmissionType.Rotational)
+                    if (transmissionType == TransmissionType.Rotating)
                     {
                         jointPosition = RadianToDegree(jointPosition);
                     }
@@ -820,7 +819,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             }
             catch (Exception ex)
             {
-                ExceptionHandler.HandleException(this, "ExecuteSyncConfirmDialogResult", ex);
+                ExceptionHelp.HandleException(this, "ExecuteSyncConfirmDialogResult", ex);
             }
         }
 
@@ -872,7 +871,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             }
             catch (Exception ex)
             {
-                ExceptionHandler.HandleException(this, "ExecuteCBCConfirmDialogResult", ex);
+                ExceptionHelp.HandleException(this, "ExecuteCBCConfirmDialogResult", ex);
             }
             finally
             {
