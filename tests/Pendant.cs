@@ -110,10 +110,16 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
             return text;
         }
 
+        /// <summary>The command bar button of that text.</summary>
+        public Button CommandButton(string text)
+        {
+            return Find<Button>(b => b.Text == text && b.Parent is FlowLayoutPanel && b.Parent.Parent == Applet);
+        }
+
         /// <summary>Presses the command bar button of that text.</summary>
         public void Command(string text)
         {
-            Find<Button>(b => b.Text == text && b.Parent is FlowLayoutPanel && b.FindForm() == Applet).PerformClick();
+            CommandButton(text).PerformClick();
             Pump();
         }
 
