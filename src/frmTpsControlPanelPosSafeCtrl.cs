@@ -153,7 +153,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		private void OnSafetyCheckSumValueClick(object sender, System.EventArgs e)
 		{
 			String checkSum = "";
-            foreach(string line in Split(_dclSafetyConfiguration.SafetyCheckSum, 20))
+            foreach(string line in Chunk(_dclSafetyConfiguration.SafetyCheckSum, 20))
             {
                 if (String.IsNullOrEmpty(line))
                 {

@@ -132,6 +132,14 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
             Pump();
         }
 
+        /// <summary>A tap on a control.</summary>
+        public static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { EventArgs.Empty });
+            Pump();
+        }
+
         public void Dispose()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
