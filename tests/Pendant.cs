@@ -132,6 +132,13 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
             Pump();
         }
 
+        /// <summary>Taps the tab of that text.</summary>
+        public void Tab(string text)
+        {
+            Find<Button>(b => b.Text == text && b.Parent.Parent is DRAVEVIO.Robotics.Tps.Windows.Forms.TabControl).PerformClick();
+            Pump();
+        }
+
         /// <summary>A tap on a control.</summary>
         public static void Click(Control control)
         {
