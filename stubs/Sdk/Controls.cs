@@ -86,18 +86,24 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 
         internal void UpdatePages()
         {
-            _strip.Controls.Clear();
-            for (int i = 0; i < _tabPages.Count; i++)
+            while (_strip.Controls.Count > _tabPages.Count)
             {
-                int index = i;
+                _strip.Controls[_strip.Controls.Count - 1].Dispose();
+            }
+            while (_strip.Controls.Count < _tabPages.Count)
+            {
+                int index = _strip.Controls.Count;
                 Button tab = new Button();
-                tab.Text = _tabPages[i].Text;
                 tab.AutoSize = true;
-                tab.Font = TpsFont.Font8b;
                 tab.FlatStyle = FlatStyle.Flat;
-                tab.BackColor = i == _selectedIndex ? SelectionColor : SystemColors.Control;
+                tab.Font = TpsFont.Font8b;
                 tab.Click += delegate { SelectedIndex = index; };
                 _strip.Controls.Add(tab);
+            }
+            for (int i = 0; i < _tabPages.Count; i++)
+            {
+                _strip.Controls[i].Text = _tabPages[i].Text;
+                _strip.Controls[i].BackColor = i == _selectedIndex ? SelectionColor : SystemColors.Control;
             }
             TabPage selected = _tabPages[_selectedIndex];
             foreach (Control control in Controls)
