@@ -413,7 +413,7 @@ namespace DRAVEVIO.Robotics.Dcl
         private int SetMode(SafetyModeStatus mode)
         {
             XElement state = ControllerState.Load();
-            if (State == StateType.MotorOn)
+            if (ControllerState.Parse(ControllerState.Get(state, "MotorState"), StateType.MotorOff) == StateType.MotorOn)
             {
                 Console.WriteLine("controller: motors are on, {0} mode refused", mode);
                 return Failed(0xAB0A);
