@@ -59,7 +59,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         private object _jointStates;
         private double[] _jointValues;
         private double[] _tempJointValues;
-        private string _mainModuleMechUnit;
+        private List<string> _mainModuleMechUnits = new List<string>();
         private int _selectedDriveModuleId = -1;
         private System.Windows.Forms.Timer _timerCBC;
         private System.Windows.Forms.Timer _timerUpdateSyncInfo;
@@ -312,7 +312,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                 File.WriteAllText(moduleFile, "MODULE " + _MAIN_MODULE_NAME + "(SYSMODULE)\n  PROC main()\n  ENDPROC\nENDMODULE\n");
                 task.LoadModuleFromFile(moduleFile);
                 File.Delete(moduleFile);
-                _mainModuleMechUnit = mechUnitName;
+                _mainModuleMechUnits.Add(mechUnitName);
             }
             finally
             {
@@ -321,21 +321,20 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         }
 
         /// <summary>
-        /// Removes the module that CreateMainModule loaded, if any.
+        /// Removes the module from every task that CreateMainModule loaded it into.
         /// </summary>
         private void DeleteMainModule()
         {
-            if (_mainModuleMechUnit == null)
+            foreach (string mechUnitName in _mainModuleMechUnits)
             {
-                return;
+                Task task = GetMotionTask(mechUnitName);
+                if (task != null)
+                {
+                    task.DeleteModule(_MAIN_MODULE_NAME);
+                    task.Dispose();
+                }
             }
-            Task task = GetMotionTask(_mainModuleMechUnit);
-            if (task != null)
-            {
-                task.DeleteModule(_MAIN_MODULE_NAME);
-                task.Dispose();
-            }
-            _mainModuleMechUnit = null;
+            _mainModuleMechUnits.Clear();
         }
 
         /// <summary>

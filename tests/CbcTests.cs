@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
 using GroupBox = DRAVEVIO.Robotics.Tps.Windows.Forms.GroupBox;
+using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
 {
@@ -83,19 +84,30 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
         }
 
         [Fact]
-        public void ClosingTheAppletRemovesTheModuleItLoaded()
+        public void ClosingTheAppletRemovesTheModuleFromEveryTaskItWasLoadedInto()
         {
             using (Pendant pendant = new Pendant("safemove"))
             {
-                pendant.EditState(state => state.SetAttributeValue("MotorState", "MotorOn"));
+                pendant.EditState(state =>
+                {
+                    state.SetAttributeValue("MotorState", "MotorOn");
+                    state.Elements("Task").Last().Elements("Module").First().Remove();
+                });
                 pendant.Open();
-                pendant.Tab("Cyclic brake check");
-                pendant.Command("Execute");
-                Pendant.Answer("OK");
+                for (int driveModule = 0; driveModule < 2; driveModule++)
+                {
+                    pendant.Tab("Synchronization");
+                    ((MenuItem)pendant.CommandButton("Drive module").Tag).MenuItems[driveModule].PerformClick();
+                    pendant.Tab("Cyclic brake check");
+                    pendant.Command("Execute");
+                    Pendant.Answer("OK");
+                }
                 Assert.Contains("PosSafeCtrlMain", Modules(pendant, "T_ROB1"));
+                Assert.Contains("PosSafeCtrlMain", Modules(pendant, "T_ROB2"));
                 pendant.Command("Close");
                 Assert.True(pendant.Applet.IsDisposed);
                 Assert.Equal(new[] { "BrakeCheck", "user" }, Modules(pendant, "T_ROB1"));
+                Assert.Equal(new[] { "BrakeCheck" }, Modules(pendant, "T_ROB2"));
             }
         }
     }
