@@ -443,7 +443,8 @@ namespace DRAVEVIO.Robotics.Dcl
         {
             XElement state = ControllerState.Load();
             XElement driveModule = ControllerState.Find(state, "DriveModule", "Id", index + 1);
-            if (driveModule == null)
+            if (driveModule == null || !File.Exists(ConfigFile) || !new global::DRAVEVIO.Robotics.Safety.SafetyConfiguration(ConfigFile)
+                .DriveModules.Any(d => d.Id == index + 1 && d.SyncCheck != null))
             {
                 return Failed(0xAB07);
             }
