@@ -18,14 +18,15 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 
     public enum SortOrder { None, Ascending, Descending }
 
+    /// <summary>The pendant's fonts: sizes are in pixels of its 640-wide screen, so texts fit the sizes the applet gives them.</summary>
     public static class TpsFont
     {
-        public static readonly Font Font8b = new Font(FontFamily.GenericSansSerif, 8f, FontStyle.Bold);
-        public static readonly Font Font10 = new Font(FontFamily.GenericSansSerif, 10f);
-        public static readonly Font Font10b = new Font(FontFamily.GenericSansSerif, 10f, FontStyle.Bold);
-        public static readonly Font Font11 = new Font(FontFamily.GenericSansSerif, 11f);
-        public static readonly Font Font11b = new Font(FontFamily.GenericSansSerif, 11f, FontStyle.Bold);
-        public static readonly Font Font12b = new Font(FontFamily.GenericSansSerif, 12f, FontStyle.Bold);
+        public static readonly Font Font8b = new Font(FontFamily.GenericSansSerif, 8f, FontStyle.Bold, GraphicsUnit.Pixel);
+        public static readonly Font Font10 = new Font(FontFamily.GenericSansSerif, 10f, GraphicsUnit.Pixel);
+        public static readonly Font Font10b = new Font(FontFamily.GenericSansSerif, 10f, FontStyle.Bold, GraphicsUnit.Pixel);
+        public static readonly Font Font11 = new Font(FontFamily.GenericSansSerif, 11f, GraphicsUnit.Pixel);
+        public static readonly Font Font11b = new Font(FontFamily.GenericSansSerif, 11f, FontStyle.Bold, GraphicsUnit.Pixel);
+        public static readonly Font Font12b = new Font(FontFamily.GenericSansSerif, 12f, FontStyle.Bold, GraphicsUnit.Pixel);
     }
 
     /// <summary>A page of the pendant's tab control.</summary>

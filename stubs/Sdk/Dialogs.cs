@@ -11,7 +11,7 @@ using DRAVEVIO.Robotics.Tps.Resources;
 
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
-    /// <summary>A pendant dialog: MainPanel above, the Menu's items as buttons along the bottom.</summary>
+    /// <summary>A pendant dialog, frameless: MainPanel above, the Menu's items as buttons along the bottom.</summary>
     public class GTPUMasterDialog : Form
     {
         private readonly Panel _mainPanel = new Panel();
@@ -25,6 +25,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         public GTPUMasterDialog()
         {
             TpsResourceManager rm = new TpsResourceManager();
+            FormBorderStyle = FormBorderStyle.None;
             ClientSize = new Size(640, 430);
             _commandBar.Dock = DockStyle.Bottom;
             _commandBar.Height = 40;
