@@ -135,11 +135,11 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         {
             for (int i = 0; i < str.Length; i += maxChunkSize)
             {
-                if (i + maxChunkSize == str.Length + 4)
+                if (i == str.Length)
                 {
                     break;
                 }
-                else if (i + maxChunkSize < str.Length + 4)
+                else if (i + maxChunkSize <= str.Length)
                 {
                     yield return str.Substring(i, maxChunkSize);
                 }
@@ -153,7 +153,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		private void OnSafetyCheckSumValueClick(object sender, System.EventArgs e)
 		{
 			String checkSum = "";
-            foreach(string line in Chunk(_dclSafetyConfiguration.SafetyCheckSum, 20))
+            foreach(string line in Chunk(_dclSafetyConfiguration?.SafetyCheckSum, 20))
             {
                 if (String.IsNullOrEmpty(line))
                 {
@@ -683,7 +683,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				
 				//If the predefined file already exists, then it should be deleted, otherwise we cannot rename a file
 				//by its own name.
-				if (DclFilesystem.FileExists(_destPath))
+				if (DclFilesystem.FileExists(_destPath) && DclFilesystem.FileExists(_srcPath))
 				{
 					DclFilesystem.RemoveFile(_destPath);
 				}

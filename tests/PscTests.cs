@@ -117,6 +117,11 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 Pendant.All<Button>(viewer).First(b => b.Text == "OK").PerformClick();
                 Pendant.Pump();
                 Assert.Empty(Application.OpenForms.OfType<ConfigFileCtrlViewer>());
+
+                File.Delete(Path.Combine(pendant.Folder, "internal/options/psc/psc_user_1.sxml"));
+                Pendant.Tap(pendant.Find<ListView>(), 0);
+                pendant.Command("View");
+                Assert.Equal("The safety configuration file is not available.", Pendant.Answer("OK"));
             }
         }
     }

@@ -29,6 +29,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
         {
             using (Pendant pendant = new Pendant("safemove"))
             {
+                pendant.EditState(state => state.Element("Safety").SetAttributeValue("ValidatedDate", "2026-12-01T09:30:12.4-05:00"));
                 pendant.Open();
                 Assert.Equal("Cell 4 SafeMove", Value(pendant, "UniqueName"));
                 Assert.Equal("8a3f09c2d1e4b7a65c0f3e...", Value(pendant, "CheckSum"));
@@ -36,7 +37,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 Assert.Equal("1.2", Value(pendant, "Version"));
                 Assert.Equal("2026-11-28 14:05:41+01:00", Value(pendant, "CongDateAndTime"));
                 Assert.Equal("Admin", Value(pendant, "ValidatedBy"));
-                Assert.Equal("2026-12-01 09:30:12+01:00", Value(pendant, "ValidatedDateAndTime"));
+                Assert.Equal("2026-12-01 09:30:12-05:00", Value(pendant, "ValidatedDateAndTime"));
                 Assert.True(Box(pendant, "Validated").Checked);
                 Assert.False(Box(pendant, "Locked").Checked);
                 Assert.False(pendant.Find<GroupBox>(g => g.Text == "Lock").Visible);
@@ -51,6 +52,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 pendant.Open();
                 Pendant.Click(pendant.Find<TextBox>(t => t.Text.StartsWith("8a3f")));
                 Assert.Equal("8a3f09c2d1e4b7a65c0f\n3e92d18b4a7c6e5f", Pendant.Answer("OK"));
+                pendant.Applet.Close();
+
+                File.Delete(Path.Combine(pendant.Folder, "internal/options/sc/sc_cfg.xml"));
+                pendant.Open();
+                Pendant.Click(pendant.Find<TextBox>(t => t.Name == "txtSafetyCheckSumValue"));
+                Assert.Null(Pendant.MessageBox());
             }
         }
 
@@ -180,6 +187,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 pendant.Applet.Close();
 
                 File.Delete(Path.Combine(pendant.Folder, "internal/options/sc/sc_cfg.xml"));
+                pendant.EditState(state => state.Element("Option").SetAttributeValue("Name", "SAFEMOVEBASIC"));
                 pendant.Open();
                 pendant.Command("View");
                 Assert.Equal("The safety configuration file is not available.", Pendant.Answer("OK"));
@@ -198,6 +206,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 Assert.True(applet.CopyFile(source));
                 Assert.Equal(File.ReadAllText(source), File.ReadAllText(Path.Combine(pendant.Folder, "internal/options/sc/sc_cfg.xml")));
                 Assert.False(applet.CopyFile(Path.Combine(pendant.Folder, "HOME/missing.xml")));
+                Assert.Equal(File.ReadAllText(source), File.ReadAllText(Path.Combine(pendant.Folder, "internal/options/sc/sc_cfg.xml")));
             }
         }
     }

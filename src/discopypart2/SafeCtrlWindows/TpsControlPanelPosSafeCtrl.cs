@@ -177,9 +177,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				modifiedDate = data[0].ToString();
 				//Split the date and time to remove milli seconds
 				timeOut = data[1].ToString().Substring(0, 8);
-				utc = Convert.ToString(data[1]).Split('+');
+				utc = Convert.ToString(data[1]).Split('+', '-');
 				//Combine and display date and time
-				completeDateTime = string.Format("{0} {1}+{2}", modifiedDate, timeOut, utc.Length == 2 ? Convert.ToString(utc[1]) : "00:00");
+				completeDateTime = string.Format("{0} {1}{2}", modifiedDate, timeOut, utc.Length == 2 ? data[1].Substring(utc[0].Length) : "+00:00");
 			}
 			catch (GeneralException gEx)
 			{

@@ -325,7 +325,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         {
             string configFilePath = null;
 
-            if (this.DclSafetyController.IsOptionPresent("SAFEMOVEPRO"))
+            if (this.DclSafetyController.IsOptionPresent("SAFEMOVEPRO") ||
+                this.DclSafetyController.IsOptionPresent("SAFEMOVEBASIC") ||
+                this.DclSafetyController.IsOptionPresent("PROFISAFEFD"))
             {
                 configFilePath = GetConfigFilePath();
 
@@ -346,6 +348,19 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             {
                 int selectedIndex = _lviewPSCUnits.SelectedIndex;
                 configFilePath = GetPSCFile(selectedIndex + 1, false);
+
+                if (!File.Exists(configFilePath))
+                {
+                    GTPUMessageBox.Show(
+                            this,
+                            null,
+                            _tpsRM.GetString("VIEW_TXT_SAFETY_CONFIG_FILE_NOT_AVAILABLE"),
+                            _tpsRM.GetString("COMMON_TXT_WARNING"),
+                            MessageBoxIcon.Warning,
+                            MessageBoxButtons.OK);
+
+                    return;
+                }
             }
 
             // fix: 1200969
@@ -515,6 +530,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                 _dclController.GetPSCUnits(out pscUnits);
 
                 _lviewPSCUnits.Items.Clear();
+                _checksumList.Clear();
                 if (pscUnits.Length <= 0)
                 {
                     return;
