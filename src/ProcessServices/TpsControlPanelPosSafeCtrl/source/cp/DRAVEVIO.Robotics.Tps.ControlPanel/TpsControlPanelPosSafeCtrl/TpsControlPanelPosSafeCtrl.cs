@@ -351,14 +351,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
                 if (!File.Exists(configFilePath))
                 {
-                    GTPUMessageBox.Show(
-                            this,
-                            null,
-                            _tpsRM.GetString("VIEW_TXT_SAFETY_CONFIG_FILE_NOT_AVAILABLE"),
-                            _tpsRM.GetString("COMMON_TXT_WARNING"),
-                            MessageBoxIcon.Warning,
-                            MessageBoxButtons.OK);
-
+                    GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_SAFETY_CONFIG_FILE_NOT_AVAILABLE"), _tpsRM.GetString("COMMON_TXT_WARNING"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
                     return;
                 }
             }
