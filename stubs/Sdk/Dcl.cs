@@ -18,9 +18,14 @@ namespace DRAVEVIO.Robotics.Dcl
             get { return Path.GetFullPath(Environment.GetEnvironmentVariable("DRAVEVIO_SYSTEM_DIR") ?? "."); }
         }
 
+        /// <summary>Reads the state letting others write it meanwhile: Mono empties a file that it then refuses to
+        /// open for writing, so a write during a watcher's read would lose the state.</summary>
         internal static XElement Load()
         {
-            return XElement.Load(Path.Combine(SystemPath, "state.xml"));
+            using (FileStream stream = new FileStream(Path.Combine(SystemPath, "state.xml"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                return XElement.Load(stream);
+            }
         }
 
         internal static void Save(XElement state, string what)
