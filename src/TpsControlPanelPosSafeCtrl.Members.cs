@@ -188,9 +188,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             _timerCBC.Interval = 1000;
             _timerCBC.Tick += OnCBCTimerTick;
 
-            if (DclSafetyController.IsOptionPresent("SAFEMOVEPRO") ||
-                DclSafetyController.IsOptionPresent("SAFEMOVEBASIC") ||
-                DclSafetyController.IsOptionPresent("PROFISAFEFD"))
+            if (IsSafeMoveController)
             {
                 DRAVEVIOSafetyInit();
                 UpdateDriveModuleInfo();
@@ -231,6 +229,19 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                     _dclMotion = new MotionSystem();
                 }
                 return _dclMotion;
+            }
+        }
+
+        /// <summary>
+        /// Whether the controller has a SafeMove option, and so the SafeMove screen rather than the PSC screen.
+        /// </summary>
+        private bool IsSafeMoveController
+        {
+            get
+            {
+                return DclSafetyController.IsOptionPresent("SAFEMOVEPRO") ||
+                    DclSafetyController.IsOptionPresent("SAFEMOVEBASIC") ||
+                    DclSafetyController.IsOptionPresent("PROFISAFEFD");
             }
         }
 

@@ -325,9 +325,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         {
             string configFilePath = null;
 
-            if (this.DclSafetyController.IsOptionPresent("SAFEMOVEPRO") ||
-                this.DclSafetyController.IsOptionPresent("SAFEMOVEBASIC") ||
-                this.DclSafetyController.IsOptionPresent("PROFISAFEFD"))
+            if (this.IsSafeMoveController)
             {
                 configFilePath = GetConfigFilePath();
 
