@@ -22,7 +22,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
     {
         #region Constants
         private const int LISTVIEW_OFFSET = 120;
-        private const int _dimension = 16;
+        private const int _labelMargins = 16;
         private const string _LED_GRAY = "tpu-led-gray.png";
         private const string _LED_RED = "tpu-led-red.png";
         private const string _LED_GREEN = "tpu-led-green.png";
@@ -50,7 +50,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         private List<DigitalSignal> _stopSignals = new List<DigitalSignal>();
         private bool _bDirty;
         private string _modePresentStatus = string.Empty;
-        private string _modePreviewsStatus = string.Empty;
+        private string _modePreviousStatus = string.Empty;
         private string _srcPath;
         private string _destPath;
         private int _syncUpdateCounter;
@@ -83,7 +83,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         private MenuItem _cmdView;
 
         // SafeMove screen
-        private MainMenu _mymenu;
+        private MainMenu _mainMenu;
         private MenuItem _cmdBarLoadItem;
         private MenuItem _menuDriveModules;
         private TabControl _tabControlSafetyController;

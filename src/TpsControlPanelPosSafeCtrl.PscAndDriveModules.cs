@@ -44,12 +44,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         #region Private_Methods
 
         /// <summary>
-        /// FormatNumber1.
+        /// FormatNumber.
         /// </summary>
         /// <param name="nr">System.Double.</param>
         /// <param name="format">System.String.</param>
         /// <returns>System.String.</returns>
-        private string FormatNumber1(double nr, string format)
+        private string FormatNumber(double nr, string format)
         {
             string retVal = string.Format(format, 0);
 
@@ -70,7 +70,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             }
             catch (Exception ex)
             {
-                ExceptionHelp.GenerateException(this, "FormatNumber1", ex);
+                ExceptionHelp.GenerateException(this, "FormatNumber", ex);
             }
 
             return retVal;
@@ -227,12 +227,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                 _columnPIN.Width = _lviewPSCUnits.Width / 4;
 
                 _numSignLabel = new TpsLabel();
-                _numSignLabel.Bounds = new Rectangle(8, (4 + _lviewPSCUnits.Height) + LISTVIEW_OFFSET, this.Width - _dimension, 20);
+                _numSignLabel.Bounds = new Rectangle(8, (4 + _lviewPSCUnits.Height) + LISTVIEW_OFFSET, this.Width - _labelMargins, 20);
                 _numSignLabel.Font = TpsFont.Font10b;
                 _numSignLabel.Text = _tpsRM.GetString("VIEWCPPSC_TXT_NUMERICAL_SIGNATURE");
 
                 _numSignValueLabel = new TpsLabel();
-                _numSignValueLabel.Bounds = new Rectangle(8, (28 + _lviewPSCUnits.Height) + LISTVIEW_OFFSET, this.Width - _dimension, 20);
+                _numSignValueLabel.Bounds = new Rectangle(8, (28 + _lviewPSCUnits.Height) + LISTVIEW_OFFSET, this.Width - _labelMargins, 20);
                 _numSignValueLabel.Text = "-";
                 _numSignValueLabel.Font = TpsFont.Font12b;
 
@@ -386,8 +386,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
             try
             {
-                string newFileName = "sc_cfg";
-                string scfFile = string.Format("{0}/internal/options/sc/{1}.xml", _systemPath, newFileName);
+                string configFileName = "sc_cfg";
+                string scfFile = string.Format("{0}/internal/options/sc/{1}.xml", _systemPath, configFileName);
 
                 if (Environment.OSVersion.Platform != PlatformID.WinCE)
                 {
@@ -400,7 +400,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                 }
                 else
                 {
-                    string tempFile = string.Format(@"/temp/{0}.xml", newFileName);
+                    string tempFile = string.Format(@"/temp/{0}.xml", configFileName);
 
                     if (File.Exists(tempFile))
                     {

@@ -41,8 +41,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
           _safetyConfiguration = null;
         }
 
-        _mymenu = new MainMenu();
-        Menu = _mymenu;
+        _mainMenu = new MainMenu();
+        Menu = _mainMenu;
         ActionItemEnabled = true;
 
         _tabControlSafetyController = new TabControl();

@@ -80,7 +80,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					if (retval >= 0)
 					{
 						//save preview mode 
-						_modePreviewsStatus = _modePresentStatus;
+						_modePreviousStatus = _modePresentStatus;
 					}
 					else
 					{
@@ -111,7 +111,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					if (retval >= 0)
 					{
 						//save preview mode 
-						_modePreviewsStatus = _modePresentStatus;
+						_modePreviousStatus = _modePresentStatus;
 					}
 					else
 					{
@@ -143,7 +143,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					if (retval >= 0)
 					{
 						//save preview mode 
-						_modePreviewsStatus = _modePresentStatus;
+						_modePreviousStatus = _modePresentStatus;
 					}
 					else
 					{
@@ -167,19 +167,19 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		//Validate the date and time format
 		private string ValidateDateAndTime(string dateAndTime)
 		{
-			string modifiedDate = string.Empty;
-			string timeOut = string.Empty;
+			string date = string.Empty;
+			string time = string.Empty;
 			string[] utc = null;
 			string completeDateTime = string.Empty;
 			try
 			{
 				string[] data = dateAndTime.Split('T');
-				modifiedDate = data[0].ToString();
+				date = data[0].ToString();
 				//Split the date and time to remove milli seconds
-				timeOut = data[1].ToString().Substring(0, 8);
+				time = data[1].ToString().Substring(0, 8);
 				utc = Convert.ToString(data[1]).Split('+', '-');
 				//Combine and display date and time
-				completeDateTime = string.Format("{0} {1}{2}", modifiedDate, timeOut, utc.Length == 2 ? data[1].Substring(utc[0].Length) : "+00:00");
+				completeDateTime = string.Format("{0} {1}{2}", date, time, utc.Length == 2 ? data[1].Substring(utc[0].Length) : "+00:00");
 			}
 			catch (GeneralException gEx)
 			{
@@ -233,17 +233,17 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					if ( modeStatus == SafetyModeStatus.Supervision )
 					{
 						_radioButtonSafetySupervisionMode.Checked = true;
-						_modePreviewsStatus = _tpsRM.GetString("VIEW_TXT_SUPERVISION_MODE");
+						_modePreviousStatus = _tpsRM.GetString("VIEW_TXT_SUPERVISION_MODE");
 					}
 					else if ( modeStatus == SafetyModeStatus.Commissioning )
 					{
 						_radioButtonCommissioningMode.Checked = true;
-						_modePreviewsStatus = _tpsRM.GetString("VIEW_TXT_COMMISSIONING_MODE");
+						_modePreviousStatus = _tpsRM.GetString("VIEW_TXT_COMMISSIONING_MODE");
 					}
 					else if ( modeStatus == SafetyModeStatus.Service )
 					{
 						_radioButtonServiceMode.Checked = true;
-						_modePreviewsStatus = _tpsRM.GetString("VIEW_TXT_SERVICE_MODE");
+						_modePreviousStatus = _tpsRM.GetString("VIEW_TXT_SERVICE_MODE");
 					}
 					else
 					{
@@ -276,7 +276,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			_radioButtonSafetySupervisionMode.Checked = false;
 			_radioButtonServiceMode.Checked = false;
 			_radioButtonCommissioningMode.Checked = false;
-			_modePreviewsStatus = _tpsRM.GetString("VIEW_TXT_UNKNOWN_SAFETY_MODE");
+			_modePreviousStatus = _tpsRM.GetString("VIEW_TXT_UNKNOWN_SAFETY_MODE");
 			_txtModeError.Visible = true;
 		}
 
@@ -288,7 +288,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		{
 			try 
 			{
-				return string.Format(_tpsRM.GetString("VIEW_TXT_MODE_MSG"), _modePreviewsStatus, _modePresentStatus);
+				return string.Format(_tpsRM.GetString("VIEW_TXT_MODE_MSG"), _modePreviousStatus, _modePresentStatus);
 			}
 			catch(GeneralException gEx)
 			{
@@ -304,21 +304,21 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		/// <summary>
 		/// This method shows all details of the safety configuration
 		/// </summary>
-		public void ShowSafetyConfigurationDetails(Dcl.SafetyConfiguration _dclSafetyConfiguration)
+		public void ShowSafetyConfigurationDetails(Dcl.SafetyConfiguration dclSafetyConfiguration)
 		{
 			try 
 			{
 				//If the value of the attribute is null, we instantiate it to string empty. Otherwise we
 				//display the value of the attribute
-                _txtSafetyUniqueNameValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyUniqueName)) ? ValidateString(_dclSafetyConfiguration.SafetyUniqueName) : string.Empty;
-				_txtSafetyCheckSumValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyCheckSum)) ? ValidateString(_dclSafetyConfiguration.SafetyCheckSum) : string.Empty;
-				_txtSafetyConfigDateAndTimeValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyCreatedDateAndTime)) ? ValidateDateAndTime(_dclSafetyConfiguration.SafetyCreatedDateAndTime) : string.Empty;
-				_txtSafetyCreatedByValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyCreatedBy)) ? ValidateString(_dclSafetyConfiguration.SafetyCreatedBy) : string.Empty;
-				_txtSafetyVersionValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyVersionNo)) ? ValidateString(_dclSafetyConfiguration.SafetyVersionNo) : string.Empty;
-				_txtSafetyValidatedByValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyValidatedBy)) ? _dclSafetyConfiguration.SafetyValidatedBy : string.Empty;
-				_txtSafetyValidatedDateAndTimeValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyValidatedDateAndTime)) ? ValidateDateAndTime(_dclSafetyConfiguration.SafetyValidatedDateAndTime) : string.Empty;
-				_txtSafetyLockedByValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyLockedBy)) ? _dclSafetyConfiguration.SafetyLockedBy : string.Empty;
-				_txtSafetyLockedDateAndTimeValue.Text = (!string.IsNullOrEmpty(_dclSafetyConfiguration.SafetyLockedDateAndTime)) ? ValidateDateAndTime(_dclSafetyConfiguration.SafetyLockedDateAndTime) : string.Empty;
+                _txtSafetyUniqueNameValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyUniqueName)) ? ValidateString(dclSafetyConfiguration.SafetyUniqueName) : string.Empty;
+				_txtSafetyCheckSumValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyCheckSum)) ? ValidateString(dclSafetyConfiguration.SafetyCheckSum) : string.Empty;
+				_txtSafetyConfigDateAndTimeValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyCreatedDateAndTime)) ? ValidateDateAndTime(dclSafetyConfiguration.SafetyCreatedDateAndTime) : string.Empty;
+				_txtSafetyCreatedByValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyCreatedBy)) ? ValidateString(dclSafetyConfiguration.SafetyCreatedBy) : string.Empty;
+				_txtSafetyVersionValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyVersionNo)) ? ValidateString(dclSafetyConfiguration.SafetyVersionNo) : string.Empty;
+				_txtSafetyValidatedByValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyValidatedBy)) ? dclSafetyConfiguration.SafetyValidatedBy : string.Empty;
+				_txtSafetyValidatedDateAndTimeValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyValidatedDateAndTime)) ? ValidateDateAndTime(dclSafetyConfiguration.SafetyValidatedDateAndTime) : string.Empty;
+				_txtSafetyLockedByValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyLockedBy)) ? dclSafetyConfiguration.SafetyLockedBy : string.Empty;
+				_txtSafetyLockedDateAndTimeValue.Text = (!string.IsNullOrEmpty(dclSafetyConfiguration.SafetyLockedDateAndTime)) ? ValidateDateAndTime(dclSafetyConfiguration.SafetyLockedDateAndTime) : string.Empty;
 			}
 			catch(GeneralException gEx)
 			{
@@ -715,21 +715,21 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 		private string GetJointValueWithUnit(int jointId, double val)
 		{
-			string temp = "";
+			string formattedValue = "";
 			string unit = " ";
 			TransmissionType transmission = GetTransmissionType(jointId);
 			if (transmission == TransmissionType.Rotating)
 			{
 				unit += _tpsRM.GetString("VIEWJOG_TXT_DEG");
-				temp = FormatNumber1(val, "{0,10:0.00}");
+				formattedValue = FormatNumber(val, "{0,10:0.00}");
 			}
 			else if (transmission == TransmissionType.Track)
 			{
 				unit += _tpsRM.GetString("VIEWJOG_TXT_MILLIMETER");
-				temp = FormatNumber1(val, "{0,10:0.00}");
+				formattedValue = FormatNumber(val, "{0,10:0.00}");
 			}
 
-			return temp + unit;
+			return formattedValue + unit;
 		}
 
 		private void UpdateSyncInfo(bool updateSupervisionStatus)

@@ -166,10 +166,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                             _dclFilesystem.Dispose();
                             _dclFilesystem = null;
                         }
-                        if (null != _mymenu)
+                        if (null != _mainMenu)
                         {
-                            _mymenu.Dispose();
-                            _mymenu = null;
+                            _mainMenu.Dispose();
+                            _mainMenu = null;
                         }
                         if (_jointStates != null)
                         {

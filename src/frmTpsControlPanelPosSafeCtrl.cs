@@ -178,7 +178,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				if (((RadioButton)sender).Text.Trim().Equals(_tpsRM.GetString("VIEW_TXT_SERVICE_MODE").Trim()))
 				{
 					_modePresentStatus = _tpsRM.GetString("VIEW_TXT_SERVICE_MODE");
-					if (_modePreviewsStatus.Trim() != _modePresentStatus.Trim())
+					if (_modePreviousStatus.Trim() != _modePresentStatus.Trim())
 					{
 						GTPUMessageBox.Show(this, new MessageBoxEventHandler(OnServiceModeAck), 
 						ModeStatusMsg(), _tpsRM.GetString("VIEWRDA_TXT_WARNING"), MessageBoxIcon.Warning, MessageBoxButtons.YesNo);
@@ -187,7 +187,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				else if (((RadioButton)sender).Text.Trim().Equals(_tpsRM.GetString("VIEW_TXT_SUPERVISION_MODE").Trim()))
 				{
 					_modePresentStatus = _tpsRM.GetString("VIEW_TXT_SUPERVISION_MODE");
-					if (_modePreviewsStatus.Trim() != _modePresentStatus.Trim())
+					if (_modePreviousStatus.Trim() != _modePresentStatus.Trim())
 					{
 						GTPUMessageBox.Show(this, new MessageBoxEventHandler(OnSupervisionModeAck), 
 							ModeStatusMsg(), _tpsRM.GetString("VIEWRDA_TXT_WARNING"), MessageBoxIcon.Warning, MessageBoxButtons.YesNo);
@@ -196,7 +196,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				else if (((RadioButton)sender).Text.Trim().Equals(_tpsRM.GetString("VIEW_TXT_COMMISSIONING_MODE").Trim()))
 				{
 					_modePresentStatus = _tpsRM.GetString("VIEW_TXT_COMMISSIONING_MODE");
-					if (_modePreviewsStatus.Trim() != _modePresentStatus.Trim())
+					if (_modePreviousStatus.Trim() != _modePresentStatus.Trim())
 					{
 						GTPUMessageBox.Show(this, new MessageBoxEventHandler(OnCommissioningModeAck), 
 							ModeStatusMsg(), _tpsRM.GetString("VIEWRDA_TXT_WARNING"), MessageBoxIcon.Warning, MessageBoxButtons.YesNo);
@@ -462,9 +462,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					{
 						((Menu)Menu).MenuItems.Remove(_menuDriveModules);
 					}
-                    bool stopCtrlStat = _safetyConfiguration != null && _safetyConfiguration.StopFunctions != null && _safetyConfiguration.StopFunctions.Count > 0;
+                    bool stopFunctionsConfigured = _safetyConfiguration != null && _safetyConfiguration.StopFunctions != null && _safetyConfiguration.StopFunctions.Count > 0;
                     EnableUpdateSyncInfoTimer(false);
-                    EnableStopFunctionUpdateTimer(stopCtrlStat);
+                    EnableStopFunctionUpdateTimer(stopFunctionsConfigured);
                     EnableCBCStateUpdateTimer(false);
 				}
 			}
