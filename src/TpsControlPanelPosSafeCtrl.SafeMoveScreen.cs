@@ -264,7 +264,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _txtSafetyCheckSumValue.Text = string.Empty;
         _txtSafetyCheckSumValue.TextAlign = HorizontalAlignment.Left;
         _txtSafetyCheckSumValue.WordWrap = true;
-        _txtSafetyCheckSumValue.Click += new System.EventHandler(OnSafetyCheckSumValueClick);
+        _txtSafetyCheckSumValue.Click += new EventHandler(OnSafetyCheckSumValueClick);
 
         // Header of Safety Configuration Createdby
         _txtSafetyCreatedByHeader.BorderStyle = BorderStyle.None;
@@ -624,7 +624,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_SyncStatus.Font = TpsFont.Font12b;
         _picLED_SyncStatus.Image = _tpsRM.GetImage(_LED_GRAY);
         _picLED_SyncStatus.Location = new Point(Width - 133, 3);
-        _picLED_SyncStatus.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_SyncStatus.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_SyncStatus.Size = new Size(21, 21);
         _picLED_SyncStatus.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_SyncStatus.TabIndex = 4;
@@ -655,12 +655,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _columnHeaderSyncPositions.HeaderSorter = null;
         _columnHeaderSyncPositions.Text = _tpsRM.GetString("VIEW_TXT_SYNC_POSITIONS").Trim();
         _columnHeaderSyncPositions.TextAlign = HorizontalAlignment.Center;
-        _columnHeaderSyncPositions.Width = (int)_listViewSyncPositionDetails.Width / 3 + 40;
+        _columnHeaderSyncPositions.Width = _listViewSyncPositionDetails.Width / 3 + 40;
 
         _columnHeaderActualPositions.HeaderSorter = null;
         _columnHeaderActualPositions.Text = _tpsRM.GetString("VIEW_TXT_ACTUAL_POSITIONS").Trim();
         _columnHeaderActualPositions.TextAlign = HorizontalAlignment.Center;
-        _columnHeaderActualPositions.Width = (int)_listViewSyncPositionDetails.Width / 3 + 50;
+        _columnHeaderActualPositions.Width = _listViewSyncPositionDetails.Width / 3 + 50;
 
         _listViewSyncPositionDetails.Columns.Add(_columnHeaderJointIds);
         _listViewSyncPositionDetails.Columns.Add(_columnHeaderSyncPositions);
@@ -781,7 +781,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_BrakeStatus1.Font = TpsFont.Font12b;
         _picLED_BrakeStatus1.Image = _tpsRM.GetImage(_LED_GRAY);
         _picLED_BrakeStatus1.Location = new Point(20, 220);
-        _picLED_BrakeStatus1.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_BrakeStatus1.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_BrakeStatus1.Size = new Size(21, 21);
         _picLED_BrakeStatus1.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_BrakeStatus1.TabIndex = 6;
@@ -792,13 +792,13 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_BrakeResult1.Font = TpsFont.Font12b;
         _picLED_BrakeResult1.Image = _tpsRM.GetImage(_LED_GRAY);
         _picLED_BrakeResult1.Location = new Point(20, 165);
-        _picLED_BrakeResult1.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_BrakeResult1.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_BrakeResult1.Size = new Size(21, 21);
         _picLED_BrakeResult1.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_BrakeResult1.TabIndex = 4;
 
         // _txtNextCBC1
-        _txtNextCBC1.BackColor = System.Drawing.Color.Silver;
+        _txtNextCBC1.BackColor = Color.Silver;
         _txtNextCBC1.BorderStyle = BorderStyle.None;
         _txtNextCBC1.Font = TpsFont.Font11;
         _txtNextCBC1.Location = new Point(20, 107);
@@ -821,7 +821,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _lblNextCBC1.Title = _tpsRM.GetString("VIEW_TXT_CBC_NEXT").Trim();
 
         // _txtBrakeInterval1
-        _txtBrakeInterval1.BackColor = System.Drawing.Color.Silver;
+        _txtBrakeInterval1.BackColor = Color.Silver;
         _txtBrakeInterval1.BorderStyle = BorderStyle.None;
         _txtBrakeInterval1.Font = TpsFont.Font11;
         _txtBrakeInterval1.Location = new Point(20, 51);
@@ -918,7 +918,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_BrakeStatus2.Font = TpsFont.Font12b;
         _picLED_BrakeStatus2.Image = _tpsRM.GetImage(_LED_GRAY);
         _picLED_BrakeStatus2.Location = new Point(20, 220);
-        _picLED_BrakeStatus2.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_BrakeStatus2.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_BrakeStatus2.Size = new Size(21, 21);
         _picLED_BrakeStatus2.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_BrakeStatus2.TabIndex = 6;
@@ -929,13 +929,13 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_BrakeResult2.Font = TpsFont.Font12b;
         _picLED_BrakeResult2.Image = _tpsRM.GetImage(_LED_GRAY);
         _picLED_BrakeResult2.Location = new Point(20, 165);
-        _picLED_BrakeResult2.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_BrakeResult2.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_BrakeResult2.Size = new Size(21, 21);
         _picLED_BrakeResult2.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_BrakeResult2.TabIndex = 4;
 
         // _txtNextCBC2
-        _txtNextCBC2.BackColor = System.Drawing.Color.Silver;
+        _txtNextCBC2.BackColor = Color.Silver;
         _txtNextCBC2.BorderStyle = BorderStyle.None;
         _txtNextCBC2.Font = TpsFont.Font11;
         _txtNextCBC2.Location = new Point(20, 107);
@@ -958,7 +958,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _lblNextCBC2.Title = _tpsRM.GetString("VIEW_TXT_CBC_NEXT").Trim();
 
         // _txtBrakeInterval2
-        _txtBrakeInterval2.BackColor = System.Drawing.Color.Silver;
+        _txtBrakeInterval2.BackColor = Color.Silver;
         _txtBrakeInterval2.BorderStyle = BorderStyle.None;
         _txtBrakeInterval2.Font = TpsFont.Font11;
         _txtBrakeInterval2.Location = new Point(20, 51);
@@ -1099,7 +1099,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status1.BorderStyle = BorderStyle.None;
         _picLED_Status1.Font = TpsFont.Font12b;
         _picLED_Status1.Location = new Point(245, 50);
-        _picLED_Status1.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status1.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status1.Size = new Size(21, 21);
         _picLED_Status1.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status1.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1110,7 +1110,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status2.BorderStyle = BorderStyle.None;
         _picLED_Status2.Font = TpsFont.Font12b;
         _picLED_Status2.Location = new Point(245, 75);
-        _picLED_Status2.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status2.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status2.Size = new Size(21, 21);
         _picLED_Status2.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status2.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1121,7 +1121,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status3.BorderStyle = BorderStyle.None;
         _picLED_Status3.Font = TpsFont.Font12b;
         _picLED_Status3.Location = new Point(245, 100);
-        _picLED_Status3.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status3.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status3.Size = new Size(21, 21);
         _picLED_Status3.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status3.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1132,7 +1132,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status4.BorderStyle = BorderStyle.None;
         _picLED_Status4.Font = TpsFont.Font12b;
         _picLED_Status4.Location = new Point(245, 125);
-        _picLED_Status4.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status4.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status4.Size = new Size(21, 21);
         _picLED_Status4.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status4.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1143,7 +1143,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status5.BorderStyle = BorderStyle.None;
         _picLED_Status5.Font = TpsFont.Font12b;
         _picLED_Status5.Location = new Point(245, 150);
-        _picLED_Status5.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status5.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status5.Size = new Size(21, 21);
         _picLED_Status5.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status5.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1154,7 +1154,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status6.BorderStyle = BorderStyle.None;
         _picLED_Status6.Font = TpsFont.Font12b;
         _picLED_Status6.Location = new Point(245, 175);
-        _picLED_Status6.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status6.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status6.Size = new Size(21, 21);
         _picLED_Status6.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status6.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1165,7 +1165,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status7.BorderStyle = BorderStyle.None;
         _picLED_Status7.Font = TpsFont.Font12b;
         _picLED_Status7.Location = new Point(245, 200);
-        _picLED_Status7.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status7.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status7.Size = new Size(21, 21);
         _picLED_Status7.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status7.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1176,7 +1176,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _picLED_Status8.BorderStyle = BorderStyle.None;
         _picLED_Status8.Font = TpsFont.Font12b;
         _picLED_Status8.Location = new Point(245, 225);
-        _picLED_Status8.SelectionColor = System.Drawing.Color.FromArgb(0, 172, 182);
+        _picLED_Status8.SelectionColor = Color.FromArgb(0, 172, 182);
         _picLED_Status8.Size = new Size(21, 21);
         _picLED_Status8.SizeMode = PictureBoxSizeMode.StretchImage;
         _picLED_Status8.Image = _tpsRM.GetImage(_LED_GRAY);
@@ -1205,7 +1205,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _tabControlSafetyController.Name = "_tabControlSafetyController";
         _tabControlSafetyController.SelectedIndex = 0;
         _tabControlSafetyController.SelectionColor = Color.FromArgb(0, 172, 182);
-        _tabControlSafetyController.Size = new Size(590 + 40, 318);
+        _tabControlSafetyController.Size = new Size(630, 318);
         _tabControlSafetyController.TabIndex = 2;
         _tabControlSafetyController.SelectedIndexChanged += new EventHandler(OnTabControlSafetyControllerSelectedIndexChanged);
         // 

@@ -50,7 +50,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					}
 					else
 					{
-						GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_VALIDATION_STATE_CHANGE_FAILED"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK, new object[0]);
+						GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_VALIDATION_STATE_CHANGE_FAILED"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
 					}
 					#endregion
 
@@ -174,10 +174,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			try
 			{
 				string[] data = dateAndTime.Split('T');
-				date = data[0].ToString();
+				date = data[0];
 				//Split the date and time to remove milli seconds
-				time = data[1].ToString().Substring(0, 8);
-				utc = Convert.ToString(data[1]).Split('+', '-');
+				time = data[1].Substring(0, 8);
+				utc = data[1].Split('+', '-');
 				//Combine and display date and time
 				completeDateTime = string.Format("{0} {1}{2}", date, time, utc.Length == 2 ? data[1].Substring(utc[0].Length) : "+00:00");
 			}
@@ -338,7 +338,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		/// </summary>
 		private void RestartControllerMessage()
 		{
-			GTPUMessageBox.Show(this, new MessageBoxEventHandler (RestartController), _tpsRM.GetString("VIEW_TXT_SAFETY_WARM_RESTART"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Question, MessageBoxButtons.YesNo, new object[0]);
+			GTPUMessageBox.Show(this, new MessageBoxEventHandler (RestartController), _tpsRM.GetString("VIEW_TXT_SAFETY_WARM_RESTART"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Question, MessageBoxButtons.YesNo);
 		}
 		
 		//Restarting the Controller
@@ -389,7 +389,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				}
 				else
 				{
-					GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_LOCK_STATE_CHANGE_FAILED"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK, new object[0]);
+					GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_LOCK_STATE_CHANGE_FAILED"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
 					GetSafetyControllerStatus();
 				}
 			}
@@ -435,9 +435,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					if ( cfgStatus == CurrentConfigStatus.Mismatch )
 					{
 						if (IsSafetyLockGranted)
-							GTPUMessageBox.Show (this, new MessageBoxEventHandler(ForceSafetyUnlock), _tpsRM.GetString("VIEW_TXT_SSC_FORCED_UNLOCK_QUESTION"), _tpsRM.GetString("COMMON_TXT_WARNING"), MessageBoxIcon.Stop, MessageBoxButtons.YesNo, new object[0]);
+							GTPUMessageBox.Show (this, new MessageBoxEventHandler(ForceSafetyUnlock), _tpsRM.GetString("VIEW_TXT_SSC_FORCED_UNLOCK_QUESTION"), _tpsRM.GetString("COMMON_TXT_WARNING"), MessageBoxIcon.Stop, MessageBoxButtons.YesNo);
 						else
-							GTPUMessageBox.Show (this, null, _tpsRM.GetString("VIEW_TXT_SAFETY_LOCK_MISMATCH_INFO"), _tpsRM.GetString("COMMON_TXT_WARNING"), MessageBoxIcon.Stop, MessageBoxButtons.OK, new object[0]);
+							GTPUMessageBox.Show (this, null, _tpsRM.GetString("VIEW_TXT_SAFETY_LOCK_MISMATCH_INFO"), _tpsRM.GetString("COMMON_TXT_WARNING"), MessageBoxIcon.Stop, MessageBoxButtons.OK);
 
 						return;
 					}
@@ -463,7 +463,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 							//enable load menu
 							if (!Menu.MenuItems.Contains (_cmdBarLoadItem)) Menu.MenuItems.Add (_cmdBarLoadItem);
-							_cmdBarLoadItem.Enabled = (loadStatus == LoadOperationStatus.Allowed) ? true:false;
+							_cmdBarLoadItem.Enabled = loadStatus == LoadOperationStatus.Allowed;
 
 							//enable view menu
 							if (!Menu.MenuItems.Contains (_cmdView)) Menu.MenuItems.Add (_cmdView);
@@ -518,7 +518,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					}
 				}
 				SetEnableStates();
-				GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_SAFETY_CONTROLLER_ALL_STATUS_ERROR_MSG"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK, new object[0]);
+				GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_SAFETY_CONTROLLER_ALL_STATUS_ERROR_MSG"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
 			}
 			catch(GeneralException gEx)
 			{
@@ -736,7 +736,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		{
 			try 
 			{
-				DRAVEVIO.Robotics.Controllers.RapidDomain.Task task = null;
+				Task task = null;
 				JointTarget jointTarget = new JointTarget();
 				JointTarget exttarget = new JointTarget();
 				bool hasOkStatus = false;

@@ -15,7 +15,6 @@ using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Taf.Base;
 
 using Controller = DRAVEVIO.Robotics.Controllers.Controller;
-using Menu = DRAVEVIO.Robotics.Tps.Windows.Forms.Menu;
 using TabPage = DRAVEVIO.Robotics.Tps.Windows.Forms.TabPage;
 using RadioButton = System.Windows.Forms.RadioButton;
 using OperatingModeType = DRAVEVIO.Robotics.Dcl.Controller.OperatingModeType;
@@ -372,9 +371,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					ActionItemEnabled = false;
 					ActionItem.Enabled = false;
 
-					if (((Menu)Menu).MenuItems.Contains(_menuDriveModules))
+					if (Menu.MenuItems.Contains(_menuDriveModules))
 					{
-						((Menu)Menu).MenuItems.Remove(_menuDriveModules);
+						Menu.MenuItems.Remove(_menuDriveModules);
 					}
 
 					EnableUpdateSyncInfoTimer(false);
@@ -385,15 +384,15 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				{
 					GetSafetyControllerStatus();
 
-					((Menu)Menu).MenuItems.Remove(_cmdBarLoadItem);
-					((Menu)Menu).MenuItems.Remove(_cmdView);					
+					Menu.MenuItems.Remove(_cmdBarLoadItem);
+					Menu.MenuItems.Remove(_cmdView);					
 
 					ActionItemEnabled = false;
 					ActionItem.Enabled = false;
 
-					if (((Menu)Menu).MenuItems.Contains(_menuDriveModules))
+					if (Menu.MenuItems.Contains(_menuDriveModules))
 					{
-						((Menu)Menu).MenuItems.Remove(_menuDriveModules);
+						Menu.MenuItems.Remove(_menuDriveModules);
 					}					
 
 					EnableUpdateSyncInfoTimer(false);
@@ -404,8 +403,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				{
 					UpdateDriveModuleInfo();
 
-					((Menu)Menu).MenuItems.Remove(_cmdBarLoadItem);
-					((Menu)Menu).MenuItems.Remove(_cmdView);					
+					Menu.MenuItems.Remove(_cmdBarLoadItem);
+					Menu.MenuItems.Remove(_cmdView);					
 
 					ActionItemEnabled = true;
 					ActionItem.Text = _tpsRM.GetString("VIEW_TXT_SYNCHRONIZE");                    
@@ -429,8 +428,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                 {
                     UpdateCBCStates();
 
-                    ((Menu)Menu).MenuItems.Remove(_cmdBarLoadItem);
-					((Menu)Menu).MenuItems.Remove(_cmdView);
+                    Menu.MenuItems.Remove(_cmdBarLoadItem);
+					Menu.MenuItems.Remove(_cmdView);
 
                     ActionItemEnabled = true;
 					ActionItem.Text = _tpsRM.GetString("VIEW_TXT_CBC_EXECUTE");
@@ -439,9 +438,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                     bool cbcConfigured = IsCBCConfigured();
                     ActionItem.Enabled = cbcConfigured && !programRunning;
 
-                    if (((Menu)Menu).MenuItems.Contains(_menuDriveModules))
+                    if (Menu.MenuItems.Contains(_menuDriveModules))
 					{
-						((Menu)Menu).MenuItems.Remove(_menuDriveModules);
+						Menu.MenuItems.Remove(_menuDriveModules);
 					}
 
                     EnableUpdateSyncInfoTimer(false);
@@ -452,15 +451,15 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				{
                     UpdateStopStatus();
 
-					((Menu)Menu).MenuItems.Remove(_cmdBarLoadItem);
-					((Menu)Menu).MenuItems.Remove(_cmdView);					
+					Menu.MenuItems.Remove(_cmdBarLoadItem);
+					Menu.MenuItems.Remove(_cmdView);					
 
 					ActionItemEnabled = false;
 					ActionItem.Enabled = false;
 
-					if (((Menu)Menu).MenuItems.Contains(_menuDriveModules))
+					if (Menu.MenuItems.Contains(_menuDriveModules))
 					{
-						((Menu)Menu).MenuItems.Remove(_menuDriveModules);
+						Menu.MenuItems.Remove(_menuDriveModules);
 					}
                     bool stopFunctionsConfigured = _safetyConfiguration != null && _safetyConfiguration.StopFunctions != null && _safetyConfiguration.StopFunctions.Count > 0;
                     EnableUpdateSyncInfoTimer(false);
@@ -638,7 +637,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 						}
 						else
 						{
-							DRAVEVIO.Robotics.Tps.Windows.Forms.GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_LOAD_SAFETY_XML_FILE_ERROR_MSG"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
+							GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEW_TXT_LOAD_SAFETY_XML_FILE_ERROR_MSG"), _tpsRM.GetString("COMMON_TXT_INFORMATION"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
 						}
 					}
 				}
