@@ -102,8 +102,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
             _treeList.View = View.List;
             _treeList.Name = "ViewInfoCtrlTreeList";
-            _treeList.Size = new System.Drawing.Size(318, 322);
-            _treeList.Location = new System.Drawing.Point(0, 0);
+            _treeList.Size = new Size(318, 322);
+            _treeList.Location = new Point(0, 0);
             _treeList.ItemActivate += new EventHandler(Treelist_Click);
             _treeList.ShowSelection = true;
             _treeList.SelectionEnabledOverScrollbuttons = true;
@@ -118,8 +118,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             _textBox.Enabled = true;//to avoid gray while not selected under CE's skin;
             _textBox.WordWrap = true;
             _textBox.ScrollBars = ScrollBars.Vertical;
-            _textBox.Size = new System.Drawing.Size(318, 322);
-            _textBox.Location = new System.Drawing.Point(318, 0);
+            _textBox.Size = new Size(318, 322);
+            _textBox.Location = new Point(318, 0);
             _textBox.Font = Tps.TpsFont.Font10b;
             MainPanel.Controls.Add(_textBox);
             //Set ListDlg Menu and ButtonsTaskbar
@@ -133,17 +133,17 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         	try {
 	            switch(_treeList.SelectedItem.ImageIndex)
 	            {
-	                case 0://Expand
-	                    _treeList.SelectedItem.ImageIndex = 1;
+	                case (int)TpsCtrlInfoTreeList.ImageIndexes.plusImage://Expand
+	                    _treeList.SelectedItem.ImageIndex = (int)TpsCtrlInfoTreeList.ImageIndexes.minusImage;
 	                    _treeList.Expand(_treeList.SelectedIndex);
 	                    ShowAttributes((TpsCtrlInfoTreeListViewItem)_treeList.SelectedItem);
 	                    break;
-	                case 1://Shrink
-	                    _treeList.SelectedItem.ImageIndex = 0;
+	                case (int)TpsCtrlInfoTreeList.ImageIndexes.minusImage://Shrink
+	                    _treeList.SelectedItem.ImageIndex = (int)TpsCtrlInfoTreeList.ImageIndexes.plusImage;
 	                    _treeList.Collapse(_treeList.SelectedIndex);
 	                    ShowAttributes((TpsCtrlInfoTreeListViewItem)_treeList.SelectedItem);
 	                    break;
-	                case 2://null
+	                case (int)TpsCtrlInfoTreeList.ImageIndexes.dotImage://null
 	                    ShowAttributes((TpsCtrlInfoTreeListViewItem)_treeList.SelectedItem);
 	                    break;
 	                default:
@@ -674,7 +674,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                 get
                 {
                     if (multiple)
-                        return string.Format("{0} {1}", name, cindex.ToString());
+                        return string.Format("{0} {1}", name, cindex);
                     else
                         return name;
                 }
