@@ -292,7 +292,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         /// <returns>the task, or null when no task has that mechanical unit</returns>
         private Task GetMotionTask(string mechUnitName)
         {
-            using (DRAVEVIO.Robotics.Controllers.Controller controller = new DRAVEVIO.Robotics.Controllers.Controller())
+            using (var controller = new DRAVEVIO.Robotics.Controllers.Controller())
             {
                 foreach (Task task in controller.Rapid.GetTasks())
                 {

@@ -46,7 +46,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         {
             if (string.IsNullOrEmpty(str)) yield break;
             for (int i = 0; i < str.Length; i += maxChunkSize)
-                yield return str.Substring(i, System.Math.Min(maxChunkSize, str.Length - i));
+                yield return str.Substring(i, Math.Min(maxChunkSize, str.Length - i));
         }
 
         protected override void Dispose(bool disposing)
