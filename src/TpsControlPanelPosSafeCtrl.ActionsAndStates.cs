@@ -21,9 +21,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		{
 			string szId = string.Empty;
 
-			if ( DclSafetyController.IsOptionPresent("SAFEMOVEPRO") ||
-				 DclSafetyController.IsOptionPresent("SAFEMOVEBASIC") ||
-         DclSafetyController.IsOptionPresent("PROFISAFEFD"))
+			if (IsSafeMoveController)
 			{
 				if (CurrentTab() == Tabs.SYNC)
 				{

@@ -233,7 +233,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         }
 
         /// <summary>
-        /// Whether the controller has a SafeMove option, and so the SafeMove screen rather than the PSC screen.
+        /// Whether the controller has a SafeMove option, and so the SafeMove screen and its actions rather than the PSC ones.
         /// </summary>
         private bool IsSafeMoveController
         {
