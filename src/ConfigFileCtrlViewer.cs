@@ -265,8 +265,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             /// <param name="path"> The file path.</param>
             private void TraverseXmlTree(string path)
             {
+            	XmlTextReader reader = null;
             	try {
-            		XmlTextReader reader = new XmlTextReader(path);
+            		reader = new XmlTextReader(path);
 	            	reader.WhitespaceHandling = WhitespaceHandling.None;
 	            	reader.XmlResolver = null;
 	            	NodeElement current = null;
@@ -335,6 +336,11 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
             	catch (Exception ex)
             	{
             		ExceptionHelp.GenerateException(this, "TraverseXmlTree", ex);
+            	}
+            	finally
+            	{
+            		if (reader != null)
+            			reader.Close();
             	}
             }
             /// <summary>
@@ -577,6 +583,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
                         }
                     }
+                    parameter.Dispose();
                 }
                 catch(Exception ex)
                 {

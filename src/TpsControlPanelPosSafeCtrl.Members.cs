@@ -292,18 +292,22 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         /// <returns>the task, or null when no task has that mechanical unit</returns>
         private Task GetMotionTask(string mechUnitName)
         {
+            Task motionTask = null;
             using (var controller = new DRAVEVIO.Robotics.Controllers.Controller())
             {
                 foreach (Task task in controller.Rapid.GetTasks())
                 {
-                    if (task.MechanicalUnit == mechUnitName)
+                    if (motionTask == null && task.MechanicalUnit == mechUnitName)
                     {
-                        return task;
+                        motionTask = task;
                     }
-                    task.Dispose();
+                    else
+                    {
+                        task.Dispose();
+                    }
                 }
             }
-            return null;
+            return motionTask;
         }
 
         /// <summary>

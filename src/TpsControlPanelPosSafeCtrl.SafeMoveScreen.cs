@@ -707,7 +707,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
         _txtBrakeInterval2 = new TpsLabel();
         _lblBrakeInterval2 = new TpsLabel();
 
-        _groupBoxCBCDrive1.SuspendLayout();
+        _groupBoxCBCDrive2.SuspendLayout();
         _groupBoxCBCDrive1.Controls.Add(_txtStatusBrakeCheck1);
         _groupBoxCBCDrive1.Controls.Add(_txtResultLastCheck1);
         _groupBoxCBCDrive1.Controls.Add(_lblStatusBrakeCheck1);

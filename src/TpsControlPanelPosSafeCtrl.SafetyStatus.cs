@@ -349,8 +349,14 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				if (e.DialogResult == DialogResult.Yes)
 				{
 					DclSafetyController.RequestMaster();
-					DclSafetyController.Restart();
-					DclSafetyController.ReleaseMaster();
+					try
+					{
+						DclSafetyController.Restart();
+					}
+					finally
+					{
+						DclSafetyController.ReleaseMaster();
+					}
 				}
 			}
 			catch(GeneralException gEx)
@@ -764,7 +770,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 								}
 								if (extTaskName != null)
 								{
-									task.Dispose();
+									task?.Dispose();
 									task = GetMotionTask(extTaskName);
 									if (task != null)
 									{
@@ -798,6 +804,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				}
 				catch(Exception)
 				{
+					hasOkStatus = false;
 				}
 				finally
 				{

@@ -124,6 +124,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			{
 				currentIndex = 0;
 			}
+			else if (index >= 0 && currentIndex > index)
+			{
+				currentIndex--;
+			}
 
 			_tabControlSafetyController.SelectedIndex = currentIndex;
 			Refresh();

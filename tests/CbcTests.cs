@@ -32,6 +32,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 pendant.Tab("Cyclic brake check");
                 Assert.Equal(new[] { "OK", "OK", "5 h", "24 h" }.OrderBy(t => t), Texts(pendant, "Drive module 1").OrderBy(t => t));
                 Assert.Equal(new[] { "Brake check required", "Warning", "now", "12 h" }.OrderBy(t => t), Texts(pendant, "Drive module 2").OrderBy(t => t));
+                bool laidOut = false;
+                pendant.Find<GroupBox>(g => g.Text == "Drive module 1").Layout += delegate { laidOut = true; };
+                pendant.Find<GroupBox>(g => g.Text == "Drive module 1").PerformLayout();
+                Assert.True(laidOut);
 
                 pendant.EditState(state => state.Elements("DriveModule").First().SetAttributeValue("NextCBC", 3));
                 Pendant.Pump(() => Texts(pendant, "Drive module 1").Contains("3 h"));

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
@@ -29,6 +30,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 Assert.Equal(new[] { "Supervision configuration", "Mode", "Synchronization", "Stop status", "Cyclic brake check" },
                     tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
                 Assert.Equal(0, tabs.SelectedIndex);
+                tabs.SelectedIndex = 4;
+                typeof(TpsControlPanelPosSafeCtrl).GetMethod("RemoveTabPage", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(pendant.Applet, new object[] { TpsControlPanelPosSafeCtrl.Tabs.SYNC });
+                Assert.Equal("Cyclic brake check", tabs.TabPages[tabs.SelectedIndex].Text);
                 Assert.Equal("Safety Controller", pendant.Applet.Text);
                 Assert.Contains(Pendant.All<System.Windows.Forms.TextBox>(pendant.Applet), t => t.Text == "Cell 4 SafeMove");
             }

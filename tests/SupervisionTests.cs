@@ -191,6 +191,11 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 pendant.Open();
                 pendant.Command("View");
                 Assert.Equal("The safety configuration file is not available.", Pendant.Answer("OK"));
+
+                string configFile = Path.Combine(pendant.Folder, "internal/options/sc/sc_cfg.xml");
+                File.WriteAllText(configFile, "<SafetyConfiguration><DriveModule>");
+                Assert.ThrowsAny<Exception>(() => pendant.Command("View"));
+                File.WriteAllText(configFile, "<SafetyConfiguration />");
             }
         }
 

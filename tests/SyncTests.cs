@@ -45,6 +45,25 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 Pendant.Pump(() => Rows(pendant)[0] == "1|0.00 deg|-7.25 deg");
                 pendant.EditState(state => state.Elements("Task").First().SetAttributeValue("MechanicalUnit", "ROB_9"));
                 Pendant.Pump(() => Rows(pendant)[0] == "1|0.00 deg|?");
+                pendant.Applet.Close();
+
+                string configFile = System.IO.Path.Combine(pendant.Folder, "internal/options/sc/sc_cfg.xml");
+                XElement config = XElement.Load(configFile);
+                XElement driveModule = config.Element("DriveModule");
+                driveModule.Element("SyncCheck").Add(new XElement("SyncPosition", new XAttribute("JointId", 8), new XAttribute("Position", 0.5)));
+                driveModule.Add(new XElement(driveModule.Element("ExternalAxis")));
+                driveModule.Elements("ExternalAxis").Last().SetAttributeValue("Name", "TRACK_2");
+                driveModule.Elements("ExternalAxis").Last().Element("Joint").SetAttributeValue("JointId", 8);
+                config.Save(configFile);
+                pendant.EditState(state =>
+                {
+                    state.Elements("Task").First().SetAttributeValue("MechanicalUnit", "ROB_1");
+                    state.Elements("Task").ElementAt(1).SetAttributeValue("MechanicalUnit", "TRACK_2");
+                    state.Elements("Task").ElementAt(1).SetAttributeValue("Eax_b", 500);
+                });
+                pendant.Open();
+                pendant.Tab("Synchronization");
+                Assert.Equal("8|500.00 mm|500.00 mm", Rows(pendant)[7]);
             }
         }
 
