@@ -33,8 +33,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 Assert.Equal(new[] { "OK", "OK", "5 h", "24 h" }.OrderBy(t => t), Texts(pendant, "Drive module 1").OrderBy(t => t));
                 Assert.Equal(new[] { "Brake check required", "Warning", "now", "12 h" }.OrderBy(t => t), Texts(pendant, "Drive module 2").OrderBy(t => t));
                 bool laidOut = false;
-                pendant.Find<GroupBox>(g => g.Text == "Drive module 1").Layout += delegate { laidOut = true; };
-                pendant.Find<GroupBox>(g => g.Text == "Drive module 1").PerformLayout();
+                GroupBox driveModule1 = pendant.Find<GroupBox>(g => g.Text == "Drive module 1");
+                driveModule1.Layout += delegate { laidOut = true; };
+                driveModule1.PerformLayout();
                 Assert.True(laidOut);
 
                 pendant.EditState(state => state.Elements("DriveModule").First().SetAttributeValue("NextCBC", 3));

@@ -51,9 +51,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel.Tests
                 XElement config = XElement.Load(configFile);
                 XElement driveModule = config.Element("DriveModule");
                 driveModule.Element("SyncCheck").Add(new XElement("SyncPosition", new XAttribute("JointId", 8), new XAttribute("Position", 0.5)));
-                driveModule.Add(new XElement(driveModule.Element("ExternalAxis")));
-                driveModule.Elements("ExternalAxis").Last().SetAttributeValue("Name", "TRACK_2");
-                driveModule.Elements("ExternalAxis").Last().Element("Joint").SetAttributeValue("JointId", 8);
+                XElement secondAxis = new XElement(driveModule.Element("ExternalAxis"));
+                secondAxis.SetAttributeValue("Name", "TRACK_2");
+                secondAxis.Element("Joint").SetAttributeValue("JointId", 8);
+                driveModule.Add(secondAxis);
                 config.Save(configFile);
                 pendant.EditState(state =>
                 {
